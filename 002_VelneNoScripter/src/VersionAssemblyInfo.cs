@@ -1,0 +1,5 @@
+namespace VelneNo.Scripter {
+	static class VersionAssemblyInfo {
+		public const string InformationalVersion = "2.2 (Release build 2.2)";
+	}
+}
