@@ -445,7 +445,7 @@ namespace VelneNo.Scripter
 		{
 			get
 			{
-				return runFailed;
+				return scriptHost != null ? scriptHost.RunFailed : runFailed;
 			}
 		}
 

@@ -136,7 +136,7 @@ namespace VelneNo.Demo.Scripter.ThreadDemo
 			// srRun
 			// 
 			this.srRun.FileName = "";
-			this.srRun.Language = VelneNo.Scripter.ScriptLanguage.VBNet;
+			this.srRun.Language = VelneNo.Scripter.ScriptLanguage.VB;
 			this.srRun.LCID = 2048;
 			this.srRun.ModalRun = false;
 			this.srRun.Module = null;
