@@ -2,6 +2,7 @@ using System;
 
 namespace VelneNo.Scripter.Debugger
 {
+    [Serializable]
     public class ExpressionEvaluationResult
     {
         public string Name { get; set; }

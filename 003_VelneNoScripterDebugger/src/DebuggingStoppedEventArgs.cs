@@ -1,0 +1,8 @@
+using System;
+
+namespace VelneNo.Scripter.Debugger
+{
+    public class DebuggingStoppedEventArgs : EventArgs
+    {
+    }
+}

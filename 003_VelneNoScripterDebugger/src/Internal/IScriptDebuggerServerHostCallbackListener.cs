@@ -1,0 +1,9 @@
+using System;
+
+namespace VelneNo.Scripter.Debugger.Internal
+{
+    public interface IScriptDebuggerServerHostCallbackListener
+    {
+        void OnHostStopped();
+    }
+}
