@@ -1927,7 +1927,6 @@ namespace DebugDemo
             | VelneNo.Syntax.SyntaxOptions.SyntaxErrors) 
             | VelneNo.Syntax.SyntaxOptions.QuickInfoTips)));
 			this.csParser1.ParseInterval = 1000;
-			this.csParser1.XmlScheme = resources.GetString("csParser1.XmlScheme");
 			// 
 			// vbParser1
 			// 
@@ -1939,7 +1938,6 @@ namespace DebugDemo
             | VelneNo.Syntax.SyntaxOptions.QuickInfoTips) 
             | VelneNo.Syntax.SyntaxOptions.FormatSpaces)));
 			this.vbParser1.ParseInterval = 1000;
-			this.vbParser1.XmlScheme = resources.GetString("vbParser1.XmlScheme");
 			// 
 			// jScriptNETParser1
 			// 
@@ -1954,7 +1952,6 @@ namespace DebugDemo
             | VelneNo.Syntax.SyntaxOptions.SyntaxErrors) 
             | VelneNo.Syntax.SyntaxOptions.QuickInfoTips)));
 			this.jScriptNETParser1.ParseInterval = 1000;
-			this.jScriptNETParser1.XmlScheme = resources.GetString("jScriptNETParser1.XmlScheme");
 			// 
 			// frmMain
 			// 
@@ -2147,7 +2144,7 @@ namespace DebugDemo
 
 		/// <summary>
 		/// Index -1 means "pick by extension". An index of 3 or more, or -1 left unmatched, gives
-		/// ScriptLanguage.OtherNET and leaves the lexer unset.
+		/// ScriptLanguage.None and leaves the lexer unset.
 		/// </summary>
 		private Editor NewFile(string FileName, int Index)
 		{
@@ -2177,13 +2174,13 @@ namespace DebugDemo
 					Child.ScriptRun.Language = ScriptLanguage.CSharp;
 					break;
 				case 1:
-					Child.ScriptRun.Language = ScriptLanguage.VBNET;
+					Child.ScriptRun.Language = ScriptLanguage.VB;
 					break;
 				case 2:
 					Child.ScriptRun.Language = ScriptLanguage.JScriptNET;
 					break;
 				default:
-					Child.ScriptRun.Language = ScriptLanguage.OtherNET;
+					Child.ScriptRun.Language = ScriptLanguage.None;
 					break;
 			}
 			return Child;

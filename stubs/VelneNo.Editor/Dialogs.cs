@@ -23,9 +23,14 @@ namespace VelneNo.Editor
 			document.PrintPage += PrintPage;
 		}
 
+		/// <summary>
+		/// Prints on the printer chosen in the framework's print dialog.
+		/// </summary>
 		public void Print()
 		{
-			document.Print();
+			using (PrintDialog dialog = new PrintDialog { Document = document, UseEXDialog = true })
+				if (dialog.ShowDialog() == DialogResult.OK)
+					document.Print();
 		}
 
 		public DialogResult ExecutePrintPreviewDialog()

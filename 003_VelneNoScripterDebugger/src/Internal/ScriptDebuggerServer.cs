@@ -333,7 +333,9 @@ namespace VelneNo.Scripter.Debugger.Internal
             };
             ExceptionInfo exceptionInfo = exception == null ? null : new ExceptionInfo
                 { ExceptionType = exception.Type.FullName, Message = ((StringMirror)Member(exception, exception.Type, "Message")).Value };
-            _callback.OnExecutionStopped(new ExecutionStoppedCallbackInfo { Position = position, StopReason = reason, Exception = exceptionInfo });
+            // Raised off the worker, so that requests made while the handler runs are served.
+            ExecutionStoppedCallbackInfo info = new ExecutionStoppedCallbackInfo { Position = position, StopReason = reason, Exception = exceptionInfo };
+            Start(() => _callback.OnExecutionStopped(info));
         }
 
         private bool IsScript(StackFrame frame)
