@@ -9,6 +9,10 @@ using Microsoft.Win32;
 using VelneNo.Scripter;
 using Xunit;
 
+// One test at a time: the programs' windows share one display, and while the evaluation check's
+// test records an old first use no other test can make a ScriptRun.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace VelneNo.Tests
 {
 	public class ScripterTests
@@ -250,13 +254,6 @@ namespace VelneNo.Tests
 
 	}
 
-	/// <summary>
-	/// Runs alone: while it records an old first use, no other test can make a ScriptRun.
-	/// </summary>
-	[CollectionDefinition("Evaluation check", DisableParallelization = true)]
-	public class EvaluationCheckCollection { }
-
-	[Collection("Evaluation check")]
 	public class EvaluationCheckTests
 	{
 		const string KeyName = @"Software\VelneNo Software Inc.\VelneNo Scripter Component";
