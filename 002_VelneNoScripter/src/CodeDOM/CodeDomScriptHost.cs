@@ -78,21 +78,26 @@ namespace VelneNo.Scripter.CodeDOM
 			scriptAssembly = null;
 			executableModulePath = null;
 			runFailed = false;
-			string extension;
-			string provider;
+			string extension, provider, globalNamespace, globalObject;
 			switch (language)
 			{
 				case ScriptLanguage.VB:
 					provider = "VisualBasic";
 					extension = ScriptConsts.DefaultVBExtension;
+					globalNamespace = ScriptConsts.VBScriptGlobalNamespace;
+					globalObject = ScriptConsts.VBScriptGlobalObject;
 					break;
 				case ScriptLanguage.JScriptNET:
 					provider = "JScript";
 					extension = ScriptConsts.DefaultJsExtension;
+					globalNamespace = ScriptConsts.JScriptGlobalNamespace;
+					globalObject = ScriptConsts.JScriptGlobalObject;
 					break;
 				case ScriptLanguage.CSharp:
 					provider = "CSharp";
 					extension = ScriptConsts.DefaultCsExtension;
+					globalNamespace = ScriptConsts.CSharpNamespace;
+					globalObject = ScriptConsts.CSharpGlobalObject;
 					break;
 				default:
 					throw new Exception(ScriptConsts.ErrInvalidLang);
@@ -129,12 +134,12 @@ namespace VelneNo.Scripter.CodeDOM
 				StringBuilder members = new StringBuilder();
 				foreach (IScriptItem item in owner.Items)
 				{
-					members.AppendFormat(GlobalObjectTemplate, item.Name, item.TypeString).Append(ScriptConsts.CRLF);
+					members.AppendFormat(globalObject, item.Name, item.TypeString).Append(ScriptConsts.CRLF);
 					if (item.Obj != null)
 						AddReference(parameters, item.Obj.GetType().Assembly.Location);
 				}
 				if (members.Length > 0)
-					sources.Add(String.Format(GlobalNamespaceTemplate, ScriptConsts.GlobalClassName, members));
+					sources.Add(String.Format(globalNamespace, ScriptConsts.GlobalClassName, members));
 
 				CompilerResults results;
 				if (!String.IsNullOrEmpty(owner.ScriptFile))
@@ -190,32 +195,6 @@ namespace VelneNo.Scripter.CodeDOM
 		{
 			if (!parameters.ReferencedAssemblies.Contains(assembly))
 				parameters.ReferencedAssemblies.Add(assembly);
-		}
-
-		private string GlobalNamespaceTemplate
-		{
-			get
-			{
-				switch (language)
-				{
-					case ScriptLanguage.VB: return ScriptConsts.VBScriptGlobalNamespace;
-					case ScriptLanguage.JScriptNET: return ScriptConsts.JScriptGlobalNamespace;
-					default: return ScriptConsts.CSharpNamespace;
-				}
-			}
-		}
-
-		private string GlobalObjectTemplate
-		{
-			get
-			{
-				switch (language)
-				{
-					case ScriptLanguage.VB: return ScriptConsts.VBScriptGlobalObject;
-					case ScriptLanguage.JScriptNET: return ScriptConsts.JScriptGlobalObject;
-					default: return ScriptConsts.CSharpGlobalObject;
-				}
-			}
 		}
 
 		private void ReportError(ScriptErrorArgs e)
