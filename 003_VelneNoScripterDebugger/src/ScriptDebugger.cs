@@ -29,6 +29,7 @@ namespace VelneNo.Scripter.Debugger
 
         private static IpcChannel _channel;
         private IScriptDebuggerServerHost _host;
+        private Process _hostProcess;
         private volatile bool _isDebugging;
 
         #endregion
@@ -176,6 +177,7 @@ namespace VelneNo.Scripter.Debugger
                 // Out of process the host ends during the call.
             }
             _host = null;
+            _hostProcess = null;
         }
 
         public override object InitializeLifetimeService()
@@ -204,7 +206,7 @@ namespace VelneNo.Scripter.Debugger
         /// Starts the host program and connects to it; callbacks come back over this process's
         /// own IPC channel.
         /// </summary>
-        private static IScriptDebuggerServerHost StartHost()
+        private IScriptDebuggerServerHost StartHost()
         {
             if (_channel == null)
             {
@@ -216,8 +218,9 @@ namespace VelneNo.Scripter.Debugger
             }
             string portName = "VelneNoScripterDebuggerHost" + Guid.NewGuid().ToString("N");
             string path = Path.Combine(Path.GetDirectoryName(typeof(ScriptDebugger).Assembly.Location), "VelneNo.Scripter.Debugger.Host.exe");
-            // The host waits on its standard input until it is stopped.
-            Process.Start(new ProcessStartInfo(path, portName) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardInput = true });
+            // The host waits on its standard input until it is stopped, so its process is kept:
+            // collected, it would close that input and end the host.
+            _hostProcess = Process.Start(new ProcessStartInfo(path, portName) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardInput = true });
             IScriptDebuggerServerHost host = (IScriptDebuggerServerHost)Activator.GetObject(typeof(IScriptDebuggerServerHost),
                 "ipc://" + portName + "/ScriptDebuggerServerHost");
             for (int attempt = 0; ; attempt++)

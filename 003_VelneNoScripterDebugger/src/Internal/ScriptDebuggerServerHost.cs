@@ -84,6 +84,14 @@ namespace VelneNo.Scripter.Debugger.Internal
             set { _inprocess = value; }
         }
 
+        /// <summary>
+        /// The host lives as long as its process, not for the default lease.
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
         #endregion
     }
 }
