@@ -197,6 +197,13 @@ namespace VelneNo.Tests
 			Assert.True(run.RunFailed);
 			Assert.Equal("broken", errors[1].ErrorMessage);
 			Assert.Null(errors[1].Errors);
+
+			run.Language = ScriptLanguage.VB;
+			run.ScriptText = "Public Module S\r\nSub F()\r\nundefinedName()\r\nEnd Sub\r\nEnd Module";
+			run.RunMethod("F");
+			System.CodeDom.Compiler.CompilerError vb = (System.CodeDom.Compiler.CompilerError)errors[2].Errors[0];
+			Assert.Equal("BC30451: 3", vb.ErrorNumber + ": " + vb.Line);
+			Assert.StartsWith("'undefinedName' is not declared", vb.ErrorText);
 		}
 
 		[Fact]
