@@ -33,7 +33,7 @@ namespace VelneNo.Tests
 				foreach (string name in new[] { "bubbleArray", "selArray", "quickArray" })
 				{
 					ArrayList array = (ArrayList)Field(form, name);
-					Assert.Equal(87, array.Count);
+					Assert.Equal(85, array.Count);
 					for (int i = 1; i < array.Count; i++)
 						Assert.True((int)array[i - 1] <= (int)array[i], name + " is not sorted");
 				}

@@ -444,10 +444,10 @@ End Module";
 			selArray.Clear();
 			quickArray.Clear();
 			Random rnd = new Random();
-			// One line per Step pixels, minus one to stay inside the panel: 264 / 3 - 1 = 87
-			// lines, with the last at Y = 261.
-			int lines = pnBubbleSort.Height / Step - 1;
-			int width = pnBubbleSort.Width;
+			// One line per Step pixels of the client area inside the border, minus one to stay
+			// inside the panel: 260 / 3 - 1 = 85 lines, with the last at Y = 255.
+			int lines = pnBubbleSort.ClientSize.Height / Step - 1;
+			int width = pnBubbleSort.ClientSize.Width;
 			for (int i = 0; i < lines; i++)
 				bubbleArray.Add(rnd.Next(width));
 			// All three sorts get the same random values.
