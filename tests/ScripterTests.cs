@@ -40,6 +40,9 @@ namespace VelneNo.Tests
 			Assert.Empty(errors);
 			Assert.Equal("2:a,b", run.Module);
 			Assert.False(run.RunFailed);
+			run.Module = null;
+			run.Run();
+			Assert.Equal("0:", run.Module);
 		}
 
 		[Fact]
@@ -52,7 +55,11 @@ namespace VelneNo.Tests
 			Form form = Assert.IsAssignableFrom<Form>(run.Module);
 			Assert.Same(form, run.ModuleOwner);
 			Assert.True(form.Visible);
+			Form owner = new Form();
+			run.ModuleOwner = owner;
 			form.Dispose();
+			Assert.Same(owner, run.Module);
+			owner.Dispose();
 			Assert.Null(run.Module);
 		}
 
@@ -89,6 +96,9 @@ namespace VelneNo.Tests
 			Assert.Equal(12, run.RunMethod("TOTAL", new object[] { 2 }));
 			Assert.True(run.TypeHasMethod(null, "total", new[] { typeof(int) }));
 			Assert.False(run.TypeHasMethod(null, "total", new[] { typeof(string) }));
+			run.ScriptItems.RemoveItem("numbers");
+			run.ScriptItems.AddItem("numbers", new List<int> { 4, 5 });
+			Assert.Equal(18, run.RunMethod("Total", new object[] { 2 }));
 			Assert.Empty(errors);
 		}
 
@@ -112,14 +122,19 @@ namespace VelneNo.Tests
 				"public class P { public static void Main(string[] args) { System.IO.File.WriteAllText(args[0], string.Join(\"|\", args)); } }", errors);
 			run.RunInSeparateProcess = true;
 			run.CreateScriptHost().ModulesDirectoryPath = dir;
-			run.Run(new[] { output, "x" });
+			run.Run(new[] { output, "x", "two words", "say \"hi\"" });
 			Assert.Empty(errors);
 			Assert.True(run.Host.GenerateModulesOnDisk);
 			Assert.Equal(dir, Path.GetDirectoryName(run.Host.ExecutableModulePath));
 			for (int i = 0; i < 200 && !File.Exists(output); i++)
 				Thread.Sleep(100);
-			Assert.Equal(output + "|x", File.ReadAllText(output));
+			Assert.Equal(output + "|x|two words|say \"hi\"", File.ReadAllText(output));
 			Assert.Throws<InvalidOperationException>(() => run.RunMethod("Main"));
+
+			run.RunInSeparateProcess = false;
+			run.ScriptText = "public class Q { public static void Main(string[] args) { } public static string Who() { return \"Q\"; } }";
+			Assert.Equal("Q", run.RunMethod("Who"));
+			Assert.Equal(run.Host.ExecutableModulePath, Assert.Single(run.Host.ScriptModules).FullyQualifiedName);
 		}
 
 		[Fact]
@@ -187,8 +202,9 @@ namespace VelneNo.Tests
 		{
 			var errors = new List<ScriptErrorArgs>();
 			ScriptRun run = NewRun(ScriptLanguage.CSharp, "public class S { public static void Main() { undefined(); } }", errors);
-			Assert.Throws<Exception>(() => run.Run());
+			run.Run();
 			Assert.True(run.RunFailed);
+			Assert.Single(errors);
 			Assert.NotEmpty(errors[0].Errors);
 			Assert.Contains("undefined", errors[0].ErrorMessage);
 
@@ -212,6 +228,9 @@ namespace VelneNo.Tests
 			var errors = new List<ScriptErrorArgs>();
 			ScriptRun run = NewRun(ScriptLanguage.CSharp, "public class S { public static int Get() { return Unit.Value; } }", errors);
 			run.Units.AddUnit("Unit");
+			run.Units.AddUnit("Other");
+			Assert.Equal(0, run.Units.AddUnit("unit"));
+			run.Units.RemoveUnit("Other");
 			var loaded = new List<string>();
 			run.UnitLoad += (s, e) => { loaded.Add(e.ScriptUnit.UnitName); e.ScriptUnit.ScriptText = "public class Unit { public const int Value = 7; }"; };
 			Assert.Equal(7, run.RunMethod("Get"));
@@ -225,7 +244,8 @@ namespace VelneNo.Tests
 			ScriptRun run = NewRun(ScriptLanguage.CSharp, "public class S { public static string Get() { return new System.Xml.XmlDocument().GetType().Name; } }", errors);
 			Assert.Null(run.RunMethod("Get"));
 			Assert.Contains("System.Xml", errors[0].ErrorMessage);
-			run.Assemblies.AddAssembly("System.Xml");
+			Assert.Equal(4, run.Assemblies.AddAssembly("System.Xml"));
+			Assert.Equal(1, run.Assemblies.AddAssembly("system"));
 			run.Host.Changed = true;
 			Assert.Equal("XmlDocument", run.RunMethod("Get"));
 			run.Assemblies.AddDefaultAssemblies();

@@ -13,7 +13,7 @@ namespace VelneNo.Scripter
 		public virtual int AddAssembly(string assemblyName)
 		{
 			Add(new ScriptAssembly(assemblyName));
-			return Count - 1;
+			return FindAssembly(assemblyName);
 		}
 
 		public virtual void RemoveAssembly(string assemblyName)

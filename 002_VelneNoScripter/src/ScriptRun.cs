@@ -298,13 +298,12 @@ namespace VelneNo.Scripter
 				scriptHost.GenerateModulesOnDisk = true;
 				if (scriptHost.InitNew())
 				{
-					// Arguments are joined with single spaces, so an argument that contains spaces
-					// splits. For example, {"a b","c"} reaches the process as the three arguments
-					// a, b and c.
+					// Each argument is quoted, its quotes escaped, so it arrives as given.
+					string arguments = String.Empty;
 					if (args != null)
-						System.Diagnostics.Process.Start(scriptHost.ExecutableModulePath, String.Join(" ", args));
-					else
-						System.Diagnostics.Process.Start(scriptHost.ExecutableModulePath);
+						foreach (string argument in args)
+							arguments += " \"" + argument.Replace("\"", "\\\"") + "\"";
+					System.Diagnostics.Process.Start(scriptHost.ExecutableModulePath, arguments);
 				}
 			}
 			else
@@ -313,14 +312,15 @@ namespace VelneNo.Scripter
 				{
 					CreateScriptHost();
 				}
-				scriptHost.InitNew();
+				if (!scriptHost.InitNew())
+					return;
 				object o;
 				// Main(string[]) is preferred over Main(). If neither exists, this throws.
 				if (TypeHasMethod(null, "Main", new Type[1] { typeof(string[]) }))
 				{
 					// args is wrapped as the single parameter, so Main receives the whole array,
-					// and null args arrive as null.
-					o = RunMethod(null, "Main", new object[1][] { args });
+					// and null args arrive as an empty array.
+					o = RunMethod(null, "Main", new object[1][] { args ?? new string[0] });
 				}
 				else if (TypeHasMethod(null, "Main", new Type[0]))
 				{
@@ -658,7 +658,7 @@ namespace VelneNo.Scripter
 			}
 			set
 			{
-				module = value;
+				Module = value;
 			}
 		}
 

@@ -115,7 +115,7 @@ namespace VelneNo.Scripter
 		public virtual int AddUnit(string UnitName)
 		{
 			Add(new ScriptUnit(UnitName));
-			return Count - 1;
+			return FindUnit(UnitName);
 		}
 
 		public virtual void RemoveUnit(string UnitName)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Reflection;
+using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 
@@ -114,7 +115,8 @@ namespace VelneNo.Scripter.CodeDOM
 					if (String.IsNullOrEmpty(modulesDirectoryPath))
 						modulesDirectoryPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 					string name = Path.GetFileNameWithoutExtension(owner.ScriptName);
-					parameters.OutputAssembly = Path.Combine(modulesDirectoryPath, (String.IsNullOrEmpty(name) ? ScriptConsts.DefaultScriptBlock : name) + ".exe");
+					// Each compile writes a file of its own, as the runtime hands back the assembly it loaded first from a path.
+					parameters.OutputAssembly = Path.Combine(modulesDirectoryPath, (String.IsNullOrEmpty(name) ? ScriptConsts.DefaultScriptBlock : name) + "." + Path.ChangeExtension(Path.GetRandomFileName(), "exe"));
 				}
 
 				List<object> objects = new List<object>();
@@ -134,7 +136,9 @@ namespace VelneNo.Scripter.CodeDOM
 				StringBuilder members = new StringBuilder();
 				foreach (IScriptItem item in owner.Items)
 				{
-					members.AppendFormat(globalObject, item.Name, item.TypeString).Append(ScriptConsts.CRLF);
+					// An item typed as its object gets that type written in the script's language.
+					members.AppendFormat(globalObject, item.Name, item.Obj != null && item.TypeString == item.Obj.GetType().FullName.Replace('+', '.') ?
+						codeProvider.GetTypeOutput(new CodeTypeReference(item.Obj.GetType())) : item.TypeString).Append(ScriptConsts.CRLF);
 					if (item.Obj != null)
 						AddReference(parameters, item.Obj.GetType().Assembly.Location);
 				}
