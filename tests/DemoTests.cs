@@ -101,6 +101,7 @@ namespace VelneNo.Tests
 			RegistryKey folders = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\Shell Folders");
 			folders.SetValue("Personal", documents);
 			frmMain f = new frmMain();
+			TextWriter console = Console.Out;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
@@ -122,6 +123,7 @@ namespace VelneNo.Tests
 			finally
 			{
 				timer.Dispose();
+				Console.SetOut(console);
 				if (!f.IsDisposed)
 					f.Close();
 				f.Dispose();
@@ -219,6 +221,8 @@ namespace VelneNo.Tests
 				Assert.Equal(string.Format("Line: {0}, Char: {1}", edit.Position.Y, edit.Position.X), F<StatusBarPanel>(f, "sbpPosition").Text);
 				Protected(edit, "OnKeyDown", new KeyEventArgs(Keys.Insert));
 				Assert.Equal("Overwrite", F<StatusBarPanel>(f, "sbpOverwrite").Text);
+				Message typed = Message.Create(edit.Handle, 0x102, (IntPtr)'f', IntPtr.Zero);
+				Assert.False(edit.PreProcessMessage(ref typed));
 			});
 		}
 
@@ -282,6 +286,8 @@ namespace VelneNo.Tests
 				Assert.NotEqual(first.Top, second.Top);
 				Click(f, "miArrangeIcons");
 				Assert.Equal(1, tabs.SelectedIndex);
+				tabs.SelectedIndex = 0;
+				Assert.Same(first, f.ActiveMdiChild);
 			});
 		}
 
@@ -296,7 +302,7 @@ namespace VelneNo.Tests
 					previewed = ((PrintPreviewDialog)d).Document;
 				else if (!seen.EndsWith(d.Text + "|"))
 					seen += d.Text + "|";
-				return Press(d, "Cancel") || Press(d, "OK");
+				return Press(d, d.Text == "Print" ? "OK" : "Cancel") || Press(d, "OK");
 			}, f =>
 			{
 				Click(f, "miPrintPreview");
@@ -326,34 +332,52 @@ namespace VelneNo.Tests
 		[Fact]
 		public void RunAndStartWithoutDebuggingInAndOutOfProcess()
 		{
-			TextWriter console = Console.Out;
-			StringWriter output = new StringWriter();
-			Run(d => false, f =>
+			string vb = Path.Combine(Path.GetTempPath(), "demo" + Guid.NewGuid().ToString("N") + ".vb");
+			File.WriteAllText(vb, "Module M\nSub Main()\nSystem.Console.WriteLine(\"From VB\")\nEnd Sub\nEnd Module\n");
+			Run(d => FileDialog(d, vb) || Press(d, "Yes"), f =>
 			{
 				ToolStripMenuItem separate = F<ToolStripMenuItem>(f, "miSeparateProcess");
+				ListBox output = F<ListBox>(f, "lbOutput");
 				Assert.True(separate.Checked);
 				separate.PerformClick();
 				Assert.False(separate.Checked);
-				Console.SetOut(output);
-				try
-				{
-					Click(f, "miScriptRun");
-					Click(f, "miStartWithoutDebug");
-				}
-				finally
-				{
-					Console.SetOut(console);
-				}
-				string text = output.ToString();
-				Assert.Equal(2, text.Split('\n').Count(l => l.StartsWith("Step 5: total = 15")));
-				Assert.Contains("Started in " + Application.StartupPath, text);
+				Click(f, "miScriptRun");
+				Click(f, "miStartWithoutDebug");
+				Assert.Equal(2, output.Items.Cast<string>().Count(l => l.StartsWith("Step 5: total = 15")));
+				Assert.Contains("Started in " + Application.StartupPath + "\n", output.Items.Cast<string>());
+
+				SyntaxEdit edit = Edit(f);
+				// With a breakpoint set, Run stops at it.
+				ScriptDebugger debugger = (ScriptDebugger)f.GetType().GetProperty("Debugger", Any).GetValue(f);
+				int stopped = 0, add = Line(edit, "total = calculator.Add");
+				debugger.ExecutionStopped += (s, e) => stopped = e.Position.StartLine;
+				Gutter(edit, add);
+				Click(f, "miScriptRun");
+				WaitFor(() => stopped != 0);
+				Assert.Equal(add + 1, stopped);
+				Click(f, "miStopDebug");
+				WaitFor(() => !debugger.IsDebugging);
+				Gutter(edit, add);
 
 				separate.PerformClick();
 				Click(f, "miStartWithoutDebug");
 				string exe = F<ScriptRun>(f, "scriptRun").Host.ExecutableModulePath;
 				Assert.True(File.Exists(exe));
 				WaitFor(() => Directory.GetDirectories("/proc").Any(p => { try { return File.ReadAllText(p + "/cmdline").Contains(exe); } catch { return false; } }), 20);
+
+				// A VB file opened without a project runs as VB.
+				separate.PerformClick();
+				Click(f, "miCloseProject");
+				Click(f, "miOpen");
+				Click(f, "miScriptRun");
+				Assert.Contains("From VB\n", output.Items.Cast<string>());
+				// Saved when asked, the edited text is what runs.
+				Edit(f).Position = new System.Drawing.Point(0, 2);
+				Type(Edit(f), "System.Console.WriteLine(\"Edited\")\r");
+				Click(f, "miScriptRun");
+				Assert.Contains("Edited\n", output.Items.Cast<string>());
 			});
+			File.Delete(vb);
 		}
 
 		[Fact]
@@ -504,7 +528,7 @@ namespace VelneNo.Tests
 		public void CompileErrorIsListedAndDoubleClickGoesToItsLine()
 		{
 			string file = Script("class P\n{\n\tstatic void Main(string[] args)\n\t{\n\t\tint x = ;\n\t}\n}\n");
-			Run(d => FileDialog(d, file), f =>
+			Run(d => FileDialog(d, file) || Press(d, "Yes"), f =>
 			{
 				Click(f, "miCloseProject");
 				Click(f, "miOpen");
@@ -517,6 +541,13 @@ namespace VelneNo.Tests
 				Protected(errors, "OnDoubleClick", EventArgs.Empty);
 				// The line is selected, the caret at its end: the start of the next line.
 				Assert.InRange(Edit(f).Position.Y, 4, 5);
+
+				// What the script throws in an in-process run is listed too.
+				F<ToolStripMenuItem>(f, "miSeparateProcess").Checked = false;
+				Click(f, "miSelectAll");
+				Type(Edit(f), "class P { public static void Main() { throw new System.Exception(\"run failure\"); } }");
+				Click(f, "miScriptRun");
+				Assert.Equal("run failure", errors.Items[0].Text);
 			});
 			File.Delete(file);
 		}

@@ -2370,6 +2370,8 @@ namespace DebugDemo
 					}
 					lvErrorList.EndUpdate();
 				}
+				else
+					lvErrorList.Items.Add(new ListViewItem(new string[] { e.ErrorMessage, "", "", "" }));
 			}));
 		}
 
@@ -2749,7 +2751,7 @@ namespace DebugDemo
 		private void tbcEditorNames_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			if (tbcEditorNames.SelectedIndex > -1 && tbcEditorNames.SelectedIndex < MdiChildren.Length)
-				MdiChildren[tbcEditorNames.SelectedIndex].Focus();
+				MdiChildren[tbcEditorNames.SelectedIndex].Activate();
 			UpdateCodeExplorer();
 			UpdateWindows();
 		}
@@ -2878,6 +2880,10 @@ namespace DebugDemo
 				if(new System.IO.FileInfo(((Editor)ActiveMdiChild).Text).Exists)
 					script.ScriptFile = ((Editor)ActiveMdiChild).Text;
 			}
+			// The run takes the language of the file it runs, as that file's editor has it.
+			foreach (System.Windows.Forms.Form form in MdiChildren)
+				if (form.Text == script.ScriptFile)
+					script.Language = ((Editor)form).ScriptRun.Language;
 		}
 
 		/// <summary>
@@ -2957,7 +2963,8 @@ namespace DebugDemo
 
 		/// <summary>
 		/// Asks once per modified editor and saves to the path in its tab text. A save marks the
-		/// debugger for re-initialisation so the next start sees the new text.
+		/// debugger for re-initialisation and resets the runner, so the next run or start sees the
+		/// new text.
 		/// </summary>
 		private void CheckFilesModified()
 		{
@@ -2973,6 +2980,7 @@ namespace DebugDemo
 						{
 							syntaxEdit.SaveFile(form.Text);
 							this.Debugger.NeedReInitialize = true;
+							GetActiveScriptRun().Reset();
 						}
 					}
 				}
@@ -2994,7 +3002,7 @@ namespace DebugDemo
 					Runner.RunInSeparateProcess = miSeparateProcess.Checked;
 					if (debug && Debugger.Breakpoints.Breakpoints.Length > 0)
 					{
-						StartDebug(true);
+						StartDebug(false);
 					}
 					else
 					{
@@ -3002,6 +3010,9 @@ namespace DebugDemo
 						// Modified editors are saved before MainHasArgs reads the script from
 						// disk.
 						CheckFilesModified();
+						// The script's console lines go to Output; a separate process keeps its own
+						// console.
+						Console.SetOut(new ControlStreamWriter(lbOutput));
 						if (MainHasArgs(Runner.ScriptFile))
 						{
 							string[] startupParam = { Application.StartupPath };

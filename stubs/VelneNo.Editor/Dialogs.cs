@@ -24,13 +24,20 @@ namespace VelneNo.Editor
 		}
 
 		/// <summary>
-		/// Prints on the printer chosen in the framework's print dialog.
+		/// Prints on the printer chosen in the framework's print dialog; with no printer, says so.
 		/// </summary>
 		public void Print()
 		{
 			using (PrintDialog dialog = new PrintDialog { Document = document, UseEXDialog = true })
 				if (dialog.ShowDialog() == DialogResult.OK)
-					document.Print();
+					try
+					{
+						document.Print();
+					}
+					catch (InvalidPrinterException e)
+					{
+						MessageBox.Show(e.Message);
+					}
 		}
 
 		public DialogResult ExecutePrintPreviewDialog()

@@ -517,6 +517,15 @@ namespace VelneNo.Editor
 			return base.IsInputKey(keyData);
 		}
 
+		/// <summary>
+		/// Every character typed goes into the text, so plain letters are not taken as menu
+		/// mnemonics.
+		/// </summary>
+		protected override bool IsInputChar(char charCode)
+		{
+			return true;
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
