@@ -359,12 +359,12 @@ namespace VelneNo.Tests
 		[Fact]
 		public void DebuggingFromTheMenusWithBreakpointsStepsStackLocalsWatchesAndEvaluation()
 		{
-			string evaluated = null;
+			string evaluated = null, watch = "stepCount";
 			Run(d =>
 			{
 				if (d is frmWatch)
 				{
-					((frmWatch)d).tbWatch.Text = ((frmWatch)d).tbWatch.Text == "" ? "stepCount" : "total";
+					((frmWatch)d).tbWatch.Text = ((frmWatch)d).tbWatch.Text == "" ? watch : "total";
 					return Press(d, "OK");
 				}
 				TreeView result = All(d).OfType<TreeView>().First();
@@ -382,9 +382,12 @@ namespace VelneNo.Tests
 			{
 				SyntaxEdit edit = Edit(f);
 				ScriptDebugger debugger = (ScriptDebugger)f.GetType().GetProperty("Debugger", Any).GetValue(f);
-				int stops = 0;
+				int stops = 0, switched = 0;
 				debugger.ExecutionStopped += delegate { Interlocked.Increment(ref stops); };
+				debugger.StackFrameSwitched += delegate { Interlocked.Increment(ref switched); };
 				Func<int> stopLine = () => F<ExecutionPosition>(f, "pos").StartLine;
+				Func<SyntaxEdit, int, int[]> marks = (e, l) => ((System.Collections.Generic.IEnumerable<int>)typeof(VelneNo.Editor.TextSource.BookMarks)
+					.GetMethod("At", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(e.Source.BookMarks, new object[] { l })).ToArray();
 				int add = Line(edit, "total = calculator.Add"), average = Line(edit, "double average");
 				Gutter(edit, add);
 				Gutter(edit, average);
@@ -400,17 +403,41 @@ namespace VelneNo.Tests
 
 				Click(f, "miStepInto");
 				WaitFor(() => stops == 2);
+				Assert.Equal(new[] { int.MaxValue }, marks(edit, add));
 				Assert.EndsWith("Calculator.cs", f.ActiveMdiChild.Text);
 				int entered = stopLine();
 				Click(f, "miStepOver");
 				WaitFor(() => stops == 3);
 				Assert.Equal(entered + 1, stopLine());
+				SyntaxEdit calc = Edit(f);
+				int calcA = Line(calc, "return (double)") - 1, calcB = calcA + 1;
+				Gutter(calc, calcA);
+				Gutter(calc, calcB);
 
 				TabControl tabs = F<TabControl>(f, "tcBottom");
+				ListView breakpoints = F<ListView>(f, "lvBreakpoints");
+				tabs.SelectedIndex = 1;
+				breakpoints.Items.Cast<ListViewItem>().First(i => ((Breakpoint)i.Tag).Line == average + 1).Selected = true;
+				// A few lines high, the editor has to scroll to the breakpoint's line.
+				f.MdiChildren.First(c => c.Text.EndsWith("Program.cs")).Height = 150;
+				edit.MakeVisible(System.Drawing.Point.Empty, false);
+				Protected(breakpoints, "OnDoubleClick", EventArgs.Empty);
+				Assert.EndsWith("Program.cs", f.ActiveMdiChild.Text);
+				int top = edit.ScreenToText(0, 2).Y;
+				edit.MakeVisible(System.Drawing.Point.Empty, false);
+				edit.MakeVisible(new System.Drawing.Point(0, average), true);
+				Assert.Equal(edit.ScreenToText(0, 2).Y, top);
+
 				ListView stack = F<ListView>(f, "lvCallStack");
 				tabs.SelectedIndex = 2;
 				WaitFor(() => stack.Items.Count == 2);
+				Assert.Equal(SortOrder.None, stack.Sorting);
 				Assert.Equal("Name: DebuggerTest.Calculator.Add", stack.Items[0].Text);
+				stack.Items[0].Selected = true;
+				Protected(stack, "OnDoubleClick", EventArgs.Empty);
+				WaitFor(() => switched == 1);
+				Assert.Equal(-1, F<int>(f, "stackFrameLine"));
+				Assert.Equal(0, calc.Source.LineStyles.GetLineStyle(stopLine() - 1));
 				stack.Items[1].Selected = true;
 				Protected(stack, "OnDoubleClick", EventArgs.Empty);
 				WaitFor(() => F<int>(f, "stackFrameLine") == add);
@@ -419,6 +446,12 @@ namespace VelneNo.Tests
 				TreeView locals = F<TreeView>(f, "tvLocals");
 				tabs.SelectedIndex = 3;
 				WaitFor(() => locals.Nodes.Cast<TreeNode>().Any(n => n.Text == "System.Int32 total = 0"));
+				// A value below the first level (args.SyncRoot) is fetched as it is expanded.
+				Func<TreeView, TreeNode> nested = t => t.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith("System.String[] args")).Nodes.Cast<TreeNode>().First(n => n.Nodes.Count > 0);
+				WaitFor(() => locals.Nodes.Count == F<System.Collections.Generic.IList<WatchInfo>>(f, "locals").Count);
+				TreeNode expanded = nested(locals);
+				expanded.Expand();
+				WaitFor(() => expanded.Nodes.Cast<TreeNode>().Any(n => n.Text == "System.Int32 Length = 1"));
 
 				TreeView watches = F<TreeView>(f, "tvWatches");
 				ContextMenuStrip menu = F<ContextMenuStrip>(f, "cmWatches");
@@ -433,6 +466,16 @@ namespace VelneNo.Tests
 				menu.Show(watches, 0, 0);
 				F<ToolStripMenuItem>(f, "cmiDeleteWatch").PerformClick();
 				Assert.Empty(watches.Nodes);
+				watch = "args";
+				F<ToolStripMenuItem>(f, "cmiAddWatch").PerformClick();
+				WaitFor(() => watches.Nodes.Count == 1);
+				expanded = nested(watches);
+				watches.SelectedNode = expanded.Nodes[0];
+				menu.Show(watches, 0, 0);
+				F<ToolStripMenuItem>(f, "cmiDeleteWatch").PerformClick();
+				Assert.Single(watches.Nodes);
+				expanded.Expand();
+				WaitFor(() => expanded.Nodes.Cast<TreeNode>().Any(n => n.Text == "System.Int32 Length = 1"));
 
 				Click(f, "miEvaluate");
 				Assert.Equal("DebuggerTest.Calculator calculator = {DebuggerTest.Calculator}|System.Int32 calls = 0|System.String Name = \"Calculator\"", evaluated);
@@ -461,6 +504,29 @@ namespace VelneNo.Tests
 				WaitFor(() => !debugger.IsDebugging && F<ToolStripButton>(f, "StartDebuggingButton").Enabled);
 				Assert.Equal(1, edit.Source.LineStyles.GetLineStyle(average));
 				Assert.Equal(-1, stopLine());
+				ListBox output = F<ListBox>(f, "lbOutput");
+				Assert.Contains("Step 5: total = 15", output.Items.Cast<string>());
+
+				// Again, to Calculator's breakpoints, each time with Main's frame picked.
+				Gutter(edit, average);
+				Click(f, "miStartDebug");
+				WaitFor(() => stops == 6);
+				tabs.SelectedIndex = 2;
+				WaitFor(() => stack.Items.Count == 2 && stack.Items[0].Text.EndsWith("Average"));
+				ListViewItem caller = stack.Items[1];
+				caller.Selected = true;
+				Protected(stack, "OnDoubleClick", EventArgs.Empty);
+				WaitFor(() => switched == 3);
+				F<ToolStripButton>(f, "ContinueButton").PerformClick();
+				WaitFor(() => stops == 7 && stack.Items.Count == 2 && stack.Items[1] != caller);
+				Assert.Equal(1, calc.Source.LineStyles.GetLineStyle(calcA));
+				stack.Items[1].Selected = true;
+				Protected(stack, "OnDoubleClick", EventArgs.Empty);
+				WaitFor(() => switched == 4);
+				Click(f, "miStopDebug");
+				WaitFor(() => F<ToolStripButton>(f, "StartDebuggingButton").Enabled);
+				Assert.Equal(-1, edit.Source.LineStyles.GetLineStyle(average));
+				Assert.Single(output.Items.Cast<string>(), m => m == "Hello from the debugger test");
 			});
 		}
 

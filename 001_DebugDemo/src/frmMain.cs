@@ -1735,7 +1735,6 @@ namespace DebugDemo
 			this.lvCallStack.Name = "lvCallStack";
 			this.lvCallStack.Size = new System.Drawing.Size(662, 182);
 			this.lvCallStack.SmallImageList = this.imageList;
-			this.lvCallStack.Sorting = System.Windows.Forms.SortOrder.Ascending;
 			this.lvCallStack.TabIndex = 6;
 			this.lvCallStack.UseCompatibleStateImageBehavior = false;
 			this.lvCallStack.View = System.Windows.Forms.View.Details;
@@ -1775,6 +1774,7 @@ namespace DebugDemo
 			this.tvLocals.Name = "tvLocals";
 			this.tvLocals.Size = new System.Drawing.Size(662, 182);
 			this.tvLocals.TabIndex = 7;
+			this.tvLocals.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvWatches_BeforeExpand);
 			// 
 			// cmWatches
 			// 
@@ -1829,6 +1829,7 @@ namespace DebugDemo
 			this.tvWatches.Name = "tvWatches";
 			this.tvWatches.Size = new System.Drawing.Size(662, 182);
 			this.tvWatches.TabIndex = 6;
+			this.tvWatches.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvWatches_BeforeExpand);
 			// 
 			// lvWatch
 			// 
@@ -3396,6 +3397,25 @@ namespace DebugDemo
 			}
         }
 
+        /// <summary>
+        /// A node still holding the "dummy" placeholder asks for its members: its name chain joined
+        /// with "." is evaluated, and Debugger_ExpressionEvaluationComplete fills the node.
+        /// </summary>
+        private void tvWatches_BeforeExpand(object sender, TreeViewCancelEventArgs e)
+        {
+            if (e.Node.Nodes.Count == 1 && "dummy".Equals(e.Node.Nodes[0].Tag))
+            {
+                string name = ((VelneNo.Scripter.Debugger.ExpressionEvaluationResult)e.Node.Tag).Name;
+                for (TreeNode node = e.Node.Parent; node != null; node = node.Parent)
+                    name = ((VelneNo.Scripter.Debugger.ExpressionEvaluationResult)node.Tag).Name + "." + name;
+                if (sender == tvWatches)
+                    _evaluationParentNode = e.Node;
+                else
+                    _evaluationParentNode1 = e.Node;
+                Debugger.EvaluateExpression(name, true);
+            }
+        }
+
         void UpdateWatches()
         {
             this.Invoke(new Action(() =>
@@ -3632,7 +3652,7 @@ namespace DebugDemo
 					// on the stop line, its style 1 and its int.MaxValue bookmark are put back.
 					foreach(Breakpoint breakpoint in Debugger.Breakpoints.Breakpoints)
 					{
-						string file = new Uri(ActiveMdiChild.Text).LocalPath;
+						string file = new Uri(editor.Text).LocalPath;
 						if (file.Equals(breakpoint.File) && pos.StartLine == breakpoint.Line)
 						{
 							{
@@ -3770,7 +3790,8 @@ namespace DebugDemo
 
 		/// <summary>
 		/// Clears the last stop highlight when the session ends, then restores the marks of
-		/// breakpoints that fall between pos.StartLine and pos.EndLine in that editor.
+		/// breakpoints that fall between pos.StartLine and pos.EndLine in that editor. A frame
+		/// highlight is cleared as in ExecutionResumed.
 		/// </summary>
 		void Debugger_DebuggingStopped(object sender, DebuggingStoppedEventArgs e)
 		{
@@ -3794,8 +3815,6 @@ namespace DebugDemo
 				tbbBreak.Enabled = false;
 				tbbStepInto.Enabled = true;
 				tbbStepOver.Enabled = true;
-
-				lbOutput.Items.Clear();
 
 				if (pos.StartLine != -1)
 				{
@@ -3821,6 +3840,15 @@ namespace DebugDemo
 					ClearPos();
 					editor = null;
 				}
+
+				if (stackFrameLine != -1)
+				{
+					SyntaxEdit activeEditor = stackFrameEditor.SyntaxEdit;
+					activeEditor.Source.LineStyles.ToggleLineStyle(stackFrameLine, 0);
+					activeEditor.Source.BookMarks.ClearBookMark(stackFrameLine, this.stackBookmark);
+					stackFrameLine = -1;
+					stackFrameEditor = null;
+				}
 			}));
 		}
 
@@ -3836,6 +3864,7 @@ namespace DebugDemo
 				editor = null;
 				stackFrameLine = -1;
 				stackFrameEditor = null;
+				lbOutput.Items.Clear();
 				StopDebuggingButton.Enabled = true;
 				miStopDebug.Enabled = true;
 				BreakButton.Enabled = true;
@@ -3896,6 +3925,20 @@ namespace DebugDemo
 					}
 				});
 				this.Invoke(action);
+				return;
+			}
+
+			// The members of an expanded node go to that node only.
+			TreeNode parentNode = _evaluationParentNode ?? _evaluationParentNode1;
+			if (parentNode != null)
+			{
+				_evaluationParentNode = null;
+				_evaluationParentNode1 = null;
+				this.Invoke(new Action(() =>
+				{
+					parentNode.Nodes.Clear();
+					UpdateWatch(parentNode.TreeView, parentNode, new WatchInfo() { Value = e.Result, ErrorMessage = e.ErrorMessage, Children = e.Children });
+				}));
 				return;
 			}
 
@@ -3995,13 +4038,13 @@ namespace DebugDemo
 		int selWatchIndex = -1;
 
 		/// <summary>
-		/// Also records the node's position among its siblings, so rows without a name can still be
-		/// deleted by index.
+		/// Only root rows are watches. Also records the row's position among them, so rows without
+		/// a name can still be deleted by index.
 		/// </summary>
 		private string GetSelectedWatch()
 		{
 			selWatchIndex = -1;
-			if (tvWatches.SelectedNode != null)
+			if (tvWatches.SelectedNode != null && tvWatches.SelectedNode.Parent == null)
 			{
 				selWatchIndex = tvWatches.SelectedNode.Index;
 				VelneNo.Scripter.Debugger.ExpressionEvaluationResult item = (VelneNo.Scripter.Debugger.ExpressionEvaluationResult)tvWatches.SelectedNode.Tag;
@@ -4095,8 +4138,9 @@ namespace DebugDemo
 				VelneNo.Scripter.Debugger.Breakpoint breakpoint = (VelneNo.Scripter.Debugger.Breakpoint)lvBreakpoints.SelectedItems[0].Tag;
 				if (breakpoint != null)
 				{
+					this.ActivateMdiChild(OpenEditor(breakpoint.File));
 					SyntaxEdit activeEditor = GetActiveSyntaxEdit();
-					activeEditor.MakeVisible(new Point(0, breakpoint.Line), true);
+					activeEditor.MakeVisible(new Point(0, breakpoint.Line - 1), true);
 				}
 			}
 		}
@@ -4126,9 +4170,9 @@ namespace DebugDemo
 					this.ActivateMdiChild(this.stackFrameEditor);
                     SyntaxEdit activeEditor = this.GetActiveSyntaxEdit();
 
-                    // When the frame line equals pos.StartLine only the caret moves. Resetting to
+                    // When the frame line is the stop line only the caret moves. Resetting to
                     // -1 leaves nothing for ExecutionResumed or the next switch to undo.
-                    if (this.stackFrameLine == this.pos.StartLine)
+                    if (this.stackFrameLine == this.pos.StartLine - 1)
                     {
                         activeEditor.Position = new Point(0, stackFrameLine);
                         activeEditor.Refresh();

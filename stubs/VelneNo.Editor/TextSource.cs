@@ -340,12 +340,13 @@ namespace VelneNo.Editor.TextSource
 	}
 
 	/// <summary>
-	/// Bookmarks by 0-based line and index; int.MaxValue is the unnumbered bookmark. The gutter
-	/// shows bookmark n with its image n, and the unnumbered one with image 10.
+	/// Bookmarks by 0-based line and index, one a line: setting one replaces the line's mark.
+	/// int.MaxValue is the unnumbered bookmark. The gutter shows bookmark n with its image n, and
+	/// the unnumbered one with image 10.
 	/// </summary>
 	public class BookMarks
 	{
-		private readonly HashSet<Point> marks = new HashSet<Point>();
+		private readonly Dictionary<int, int> marks = new Dictionary<int, int>();
 		private readonly SyntaxSource source;
 
 		internal BookMarks(SyntaxSource source)
@@ -355,26 +356,29 @@ namespace VelneNo.Editor.TextSource
 
 		public void SetBookMark(int line, int index)
 		{
-			marks.Add(new Point(index, line));
+			marks[line] = index;
 			source.OnChanged();
 		}
 
 		public void ToggleBookMark(int line, int index)
 		{
-			if (!marks.Remove(new Point(index, line)))
-				marks.Add(new Point(index, line));
+			if (At(line).Contains(index))
+				marks.Remove(line);
+			else
+				marks[line] = index;
 			source.OnChanged();
 		}
 
 		public void ClearBookMark(int line, int index)
 		{
-			marks.Remove(new Point(index, line));
+			if (At(line).Contains(index))
+				marks.Remove(line);
 			source.OnChanged();
 		}
 
 		internal IEnumerable<int> At(int line)
 		{
-			return marks.Where(m => m.Y == line).Select(m => m.X);
+			return marks.Where(m => m.Key == line).Select(m => m.Value);
 		}
 	}
 }
