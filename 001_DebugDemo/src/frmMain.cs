@@ -3755,6 +3755,21 @@ namespace DebugDemo
 			}));
 		}
 
+		/// <summary>
+		/// Unmarks the line of the frame switched to, if any; -1 means none is marked.
+		/// </summary>
+		void ClearStackFrameLine()
+		{
+			if (stackFrameLine != -1)
+			{
+				SyntaxEdit activeEditor = stackFrameEditor.SyntaxEdit;
+				activeEditor.Source.LineStyles.ToggleLineStyle(stackFrameLine, 0);
+				activeEditor.Source.BookMarks.ClearBookMark(stackFrameLine, this.stackBookmark);
+				stackFrameLine = -1;
+				stackFrameEditor = null;
+			}
+		}
+
 		void ClearPos()
 		{
 			pos.EndColumn = -1;
@@ -3788,14 +3803,7 @@ namespace DebugDemo
 
 				ClearOldStyles();
 
-				if (stackFrameLine != -1)
-				{
-					SyntaxEdit activeEditor = stackFrameEditor.SyntaxEdit;
-					activeEditor.Source.LineStyles.ToggleLineStyle(stackFrameLine, 0);
-					activeEditor.Source.BookMarks.ClearBookMark(stackFrameLine, this.stackBookmark);
-					stackFrameLine = -1;
-					stackFrameEditor = null;
-				}
+				ClearStackFrameLine();
 			}));
 		}
 
@@ -3852,14 +3860,7 @@ namespace DebugDemo
 					editor = null;
 				}
 
-				if (stackFrameLine != -1)
-				{
-					SyntaxEdit activeEditor = stackFrameEditor.SyntaxEdit;
-					activeEditor.Source.LineStyles.ToggleLineStyle(stackFrameLine, 0);
-					activeEditor.Source.BookMarks.ClearBookMark(stackFrameLine, this.stackBookmark);
-					stackFrameLine = -1;
-					stackFrameEditor = null;
-				}
+				ClearStackFrameLine();
 			}));
 		}
 
