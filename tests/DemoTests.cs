@@ -310,6 +310,7 @@ namespace VelneNo.Tests
 				Click(f, "miPageSetup");
 				Click(f, "miPrint");
 				Assert.EndsWith("Print|", seen);
+				Assert.IsType<System.Drawing.Printing.StandardPrintController>(previewed.PrintController);
 			});
 		}
 

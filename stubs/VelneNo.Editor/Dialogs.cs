@@ -25,9 +25,12 @@ namespace VelneNo.Editor
 
 		/// <summary>
 		/// Prints on the printer chosen in the framework's print dialog; with no printer, says so.
+		/// The print and preview dialogs each leave a controller of their own on the document, so
+		/// both give it back the one it had before.
 		/// </summary>
 		public void Print()
 		{
+			PrintController controller = document.PrintController;
 			using (PrintDialog dialog = new PrintDialog { Document = document, UseEXDialog = true })
 				if (dialog.ShowDialog() == DialogResult.OK)
 					try
@@ -38,12 +41,24 @@ namespace VelneNo.Editor
 					{
 						MessageBox.Show(e.Message);
 					}
+					finally
+					{
+						document.PrintController = controller;
+					}
 		}
 
 		public DialogResult ExecutePrintPreviewDialog()
 		{
+			PrintController controller = document.PrintController;
 			using (PrintPreviewDialog dialog = new PrintPreviewDialog { Document = document })
-				return dialog.ShowDialog();
+				try
+				{
+					return dialog.ShowDialog();
+				}
+				finally
+				{
+					document.PrintController = controller;
+				}
 		}
 
 		public DialogResult ExecutePageSetupDialog()
