@@ -191,6 +191,9 @@ namespace VelneNo.Tests
 				open = project;
 				Click(f, "miOpenProject");
 				Assert.Equal(main, f.ActiveMdiChild.Text);
+				// A unit added to a project that was not loaded goes in the project's namespace.
+				new ScriptProject(project).AddUnit(Path.Combine(Path.GetDirectoryName(project), "Added.cs"));
+				Assert.Contains("<Compile Include=\"Added.cs\" />", File.ReadAllText(project));
 
 				Click(f, "miExit");
 				Assert.True(f.IsDisposed);
@@ -414,6 +417,11 @@ namespace VelneNo.Tests
 				Func<SyntaxEdit, int, int[]> marks = (e, l) => ((System.Collections.Generic.IEnumerable<int>)typeof(VelneNo.Editor.TextSource.BookMarks)
 					.GetMethod("At", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(e.Source.BookMarks, new object[] { l })).ToArray();
 				int add = Line(edit, "total = calculator.Add"), average = Line(edit, "double average");
+				// An unsaved editor's gutter toggles too, and the stops below look past its tab.
+				F<ToolStripMenuItem>(f, "miNew").DropDownItems[0].PerformClick();
+				Gutter(Edit(f), 0);
+				Gutter(Edit(f), 0);
+				F<TabControl>(f, "tbcEditorNames").SelectedIndex = 0;
 				Gutter(edit, add);
 				Gutter(edit, average);
 				Assert.Equal(new[] { "line " + (add + 1), "line " + (average + 1) },

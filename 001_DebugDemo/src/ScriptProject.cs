@@ -247,7 +247,8 @@ namespace DebugDemo
             // Add on the folders
             for (index = lastCommonRoot + 1; index < relativeDirs.Length - 1; index++)
                 relativePath.Append(relativeDirs[index] + "\\");
-            relativePath.Append(relativeDirs[relativeDirs.Length - 1]);
+            if (lastCommonRoot < relativeDirs.Length - 1)
+                relativePath.Append(relativeDirs[relativeDirs.Length - 1]);
             return relativePath.ToString();
         }
 
@@ -274,6 +275,7 @@ namespace DebugDemo
 						XmlNode projectNode = GetNodeByName(doc, "Project");
 						if (projectNode != null)
 						{
+							xmlNamespace = projectNode.NamespaceURI;
 							// The first Compile element's parent is reused, so the new entry joins
 							// the existing item group.
 							XmlNode unitNode = GetNodeByName(doc, "Compile");

@@ -208,7 +208,7 @@ namespace DebugDemo
 					if (Nodes[I].Tag is System.Type && type.Equals((System.Type)Nodes[I].Tag))
 						return true;
 					else
-						result = IsTypeExist(Nodes[I].Nodes, type);
+						result |= IsTypeExist(Nodes[I].Nodes, type);
 				}
 				return result;
 			}
@@ -452,6 +452,7 @@ namespace DebugDemo
 			if (shapesFolder != null)
 			{
 				object valueFolder = shapesFolder.GetValue("Personal");
+				shapesFolder.Close();
 				if (valueFolder != null)
 				{
 					publicDir = valueFolder.ToString() + @"\public\Quantum Whale\Scripter\";
@@ -3539,11 +3540,12 @@ namespace DebugDemo
 		/// <summary>
 		/// line is 1-based, as the debugger's breakpoints are, while editor lines, styles and
 		/// bookmarks are 0-based, hence every line - 1 below. The file key is the tab text turned
-		/// into a local path, and removal matches on that key and the line together.
+		/// into a full local path (an unsaved "NonameN" tab's in the working folder), and removal
+		/// matches on that key and the line together.
 		/// </summary>
 		void TryToggleBookmark(int line)
 		{
-			string file = new Uri(ActiveMdiChild.Text).LocalPath;
+			string file = new Uri(System.IO.Path.GetFullPath(ActiveMdiChild.Text)).LocalPath;
 			SyntaxEdit activeEditor = GetActiveSyntaxEdit();
 
 			if (Debugger.Breakpoints.Breakpoints.Any(x => x.File == file && x.Line == line))
@@ -3610,9 +3612,9 @@ namespace DebugDemo
 		}
 
 		/// <summary>
-		/// An empty file name means the active editor. Otherwise tab texts and the file are
-		/// normalised through Uri.LocalPath and compared ignoring case. The first match wins, and
-		/// the result is null when none matches.
+		/// An empty file name means the active editor. Otherwise tab texts, made full paths, and the
+		/// file are normalised through Uri.LocalPath and compared ignoring case. The first match
+		/// wins, and the result is null when none matches.
 		/// </summary>
 		Editor FindEditorByFileName(string file)
 		{
@@ -3622,7 +3624,7 @@ namespace DebugDemo
 			string canonicalPath = new Uri(file).LocalPath;
 
 			return (from x in MdiChildren.OfType<Editor>()
-					where new Uri(x.Text).LocalPath.Equals(canonicalPath,
+					where new Uri(System.IO.Path.GetFullPath(x.Text)).LocalPath.Equals(canonicalPath,
 						StringComparison.OrdinalIgnoreCase)
 					select x)
 					   .FirstOrDefault();
@@ -3923,11 +3925,11 @@ namespace DebugDemo
 				Action action = new Action(() =>
 				{
 					SyntaxEdit activeEditor = GetActiveSyntaxEdit();
+					isQuickInfo = false;
 					if (e.Result != null)
 					{
 						quickInfoName = e.Result.Name;
 						quickInfoValue = e.Result.Value;
-						isQuickInfo = false;
 						IListMembers ListMembers = new ListMembers();
 						IListMember ListMember = ListMembers.AddListMember();
 						ListMember.DisplayText = String.Format("{0}: {1}", quickInfoName, quickInfoValue);
