@@ -83,6 +83,10 @@ namespace VelneNo.Tests
 			run.RunMethod("Main", new object[] { new string[0] });
 			Assert.True(run.RunFailed);
 			Assert.Contains("other.cs", ((System.CodeDom.Compiler.CompilerError)errors[0].Errors[0]).FileName);
+			// A file gone from the disk still leaves the list, with no SearchPath set.
+			File.Delete(other);
+			run.RemoveFile(other);
+			Assert.Empty(run.Files);
 		}
 
 		[Fact]
@@ -277,6 +281,8 @@ namespace VelneNo.Tests
 			Assert.Equal(ScriptLanguage.VB, run.Language);
 			Assert.Equal(3, run.RunMethod("answer"));
 			Assert.Empty(errors);
+			run.Dispose();
+			Assert.Null(run.Host);
 		}
 
 	}

@@ -63,7 +63,8 @@ namespace VelneNo.Scripter
 
 		#region IDisposable Pattern Members
 		/// <summary>
-		/// The finalizer closes the script host so it is released even if Close was never called.
+		/// Dispose and the finalizer close the script host, so it is released even if Close was never
+		/// called.
 		/// </summary>
 		~ScriptRun()
 		{
@@ -74,6 +75,7 @@ namespace VelneNo.Scripter
 		{
 			if (disposing)
 			{
+				Close();
 				if (components != null)
 				{
 					components.Dispose();
@@ -361,14 +363,14 @@ namespace VelneNo.Scripter
 		}
 
 		/// <summary>
-		/// A name that is not an existing file is resolved against the directory of SearchPath. For
-		/// example, "a.vb" with SearchPath @"C:\s\main.vb" is looked up as @"C:\s\a.vb".
+		/// A name that is not an existing file is resolved against the directory of SearchPath, when
+		/// that is set. For example, "a.vb" with SearchPath @"C:\s\main.vb" is looked up as @"C:\s\a.vb".
 		/// </summary>
 		public void RemoveFile(string name)
 		{
 			string f = name;
 			FileInfo fi = new FileInfo(f);
-			if (!fi.Exists)
+			if (!fi.Exists && searchPath != null)
 				f = Path.Combine(Path.GetDirectoryName(searchPath), name);
 			if (files.Contains(f))
 			{
