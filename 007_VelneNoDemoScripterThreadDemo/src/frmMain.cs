@@ -150,7 +150,9 @@ namespace VelneNo.Demo.Scripter.ThreadDemo
 				"",
 				"Private Sub PaintLine(graph as Graphics, brush as Brush, Y as Integer, len as Inte" +
 					"ger)",
-				"    graph.DrawLine(new Pen(brush, 1), new Point(0, Y), new Point(len, Y))",
+				"    Dim linePen as Pen = new Pen(brush, 1)",
+				"    graph.DrawLine(linePen, new Point(0, Y), new Point(len, Y))",
+				"    linePen.Dispose()",
 				"End Sub",
 				"",
 				"Private Sub VisualSwap(graph as Graphics, Y1 as Integer, Y2 as Integer, len1 a" +
@@ -267,7 +269,9 @@ Imports System.Windows.Forms
 Public Module Script
 
 Private Sub PaintLine(graph as Graphics, brush as Brush, Y as Integer, len as Integer)
-    graph.DrawLine(new Pen(brush, 1), new Point(0, Y), new Point(len, Y))
+    Dim linePen as Pen = new Pen(brush, 1)
+    graph.DrawLine(linePen, new Point(0, Y), new Point(len, Y))
+    linePen.Dispose()
 End Sub
 
 Private Sub VisualSwap(graph as Graphics, Y1 as Integer, Y2 as Integer, len1 as Integer, len2 as Integer)
@@ -434,6 +438,7 @@ End Module";
 					graph.DrawLine(drawpen, 0, YPos, len, YPos);
 				}
 			}
+			drawpen.Dispose();
 		}
 
 		private void RandomizeArrays()
