@@ -1,6 +1,5 @@
 using VelneNo;
 using VelneNo.Scripter;
-using VelneNo.Scripter.Language;
 using System.Diagnostics;
 
 namespace VelneNo.Scripter.Debugger

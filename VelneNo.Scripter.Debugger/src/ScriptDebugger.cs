@@ -311,6 +311,3 @@ namespace VelneNo.Scripter.Debugger
         #endregion
     }
 }
-
-// Named by the usings of some files here; nothing in it is used.
-namespace VelneNo.Scripter.Language { }

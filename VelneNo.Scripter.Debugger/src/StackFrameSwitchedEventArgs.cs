@@ -1,7 +1,6 @@
 using System;
 using VelneNo;
 using VelneNo.Scripter;
-using VelneNo.Scripter.Language;
 using System.Diagnostics;
 
 namespace VelneNo.Scripter.Debugger
