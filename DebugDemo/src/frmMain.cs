@@ -448,11 +448,11 @@ namespace DebugDemo
 			explorer = new Explorer();
 			// publicDir stays empty if the key or the "Personal" value is missing, and callers
 			// check for string.Empty.
-			Microsoft.Win32.RegistryKey shapesFolder = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders");
-			if (shapesFolder != null)
+			Microsoft.Win32.RegistryKey shellFolders = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders");
+			if (shellFolders != null)
 			{
-				object valueFolder = shapesFolder.GetValue("Personal");
-				shapesFolder.Close();
+				object valueFolder = shellFolders.GetValue("Personal");
+				shellFolders.Close();
 				if (valueFolder != null)
 				{
 					publicDir = valueFolder.ToString() + @"\public\Quantum Whale\Scripter\";
@@ -1972,8 +1972,8 @@ namespace DebugDemo
 			this.Text = "Script Runner";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 			this.Closed += new System.EventHandler(this.frmMain_Closed);
-			this.Load += new System.EventHandler(this.frmSyntaxEditor_Load);
-			this.MdiChildActivate += new System.EventHandler(this.frmSyntaxEditor_MdiChildActivate);
+			this.Load += new System.EventHandler(this.frmMain_Load);
+			this.MdiChildActivate += new System.EventHandler(this.frmMain_MdiChildActivate);
 			this.mainMenu.ResumeLayout(false);
 			this.mainMenu.PerformLayout();
 			this.cmMain.ResumeLayout(false);
@@ -2006,7 +2006,7 @@ namespace DebugDemo
 			System.Windows.Forms.Application.Run(new frmMain());
 		}
 
-		private void frmSyntaxEditor_Load(object sender, System.EventArgs e)
+		private void frmMain_Load(object sender, System.EventArgs e)
 		{
 			explorer.ExplorerTree = tvSyntax;
             
@@ -2482,7 +2482,7 @@ namespace DebugDemo
 				((IUndo)(Editor.Source)).Redo();
 		}
 
-		private void frmSyntaxEditor_MdiChildActivate(object sender, System.EventArgs e)
+		private void frmMain_MdiChildActivate(object sender, System.EventArgs e)
 		{
 			UpdateControls();
 			tbcEditorNames.SelectedIndex = GetActiveMdiChildIndex();
@@ -3423,7 +3423,7 @@ namespace DebugDemo
                 if (sender == tvWatches)
                     _evaluationParentNode = e.Node;
                 else
-                    _evaluationParentNode1 = e.Node;
+                    _localEvaluationParentNode = e.Node;
                 Debugger.EvaluateExpression(name, true);
             }
         }
@@ -3447,7 +3447,7 @@ namespace DebugDemo
             }));
         }
 
-        TreeNode _evaluationParentNode1;
+        TreeNode _localEvaluationParentNode;
 
         void UpdateLocalVars(bool onlyClear)
         {
@@ -3459,9 +3459,9 @@ namespace DebugDemo
                     tvLocals.Nodes.Clear();
                     if (!onlyClear)
                     {
-                        _evaluationParentNode1 = null;
+                        _localEvaluationParentNode = null;
                         for (int i = 0; i < locals.Count; i++)
-                            UpdateWatch(tvLocals, _evaluationParentNode1, locals[i]);
+                            UpdateWatch(tvLocals, _localEvaluationParentNode, locals[i]);
                     }
                 }
                 finally
@@ -3943,11 +3943,11 @@ namespace DebugDemo
 			}
 
 			// The members of an expanded node go to that node only.
-			TreeNode parentNode = _evaluationParentNode ?? _evaluationParentNode1;
+			TreeNode parentNode = _evaluationParentNode ?? _localEvaluationParentNode;
 			if (parentNode != null)
 			{
 				_evaluationParentNode = null;
-				_evaluationParentNode1 = null;
+				_localEvaluationParentNode = null;
 				this.Invoke(new Action(() =>
 				{
 					parentNode.Nodes.Clear();

@@ -42,7 +42,7 @@ namespace VelneNo.Scripter.Debugger.Host
             if (args.Length != 1)
                 return -1;
 
-            var opname = args[0];
+            var portName = args[0];
 
             BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
             provider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
@@ -50,7 +50,7 @@ namespace VelneNo.Scripter.Debugger.Host
             IDictionary parms = new Hashtable();
             parms["name"] = "DebuggerServer";
             parms["priority"] = "20";
-            parms["portName"] = opname;
+            parms["portName"] = portName;
             parms["typeFilterLevel"] = "Full";
             parms["timeout"] =  3000;
             
