@@ -110,7 +110,7 @@ namespace DebugDemo
         /// </summary>
         private static XmlNode GetNodeByName(XmlNode node, string nodeName)
         {
-            XmlNode result, subResult;
+            XmlNode result;
             if (node != null)
             {
                 result = (node.Name == nodeName) ? node : null;
@@ -121,10 +121,7 @@ namespace DebugDemo
                     {
                         result = GetNodeByName(childNode, nodeName);
                         if (result != null)
-                        {
-                            subResult = result;
-                            return subResult;
-                        }
+                            return result;
                     }
             }
             return null;            

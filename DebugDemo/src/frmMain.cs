@@ -2361,7 +2361,6 @@ namespace DebugDemo
 						int line = error.Line - 1;
 						int column = error.Column;
 						error.Line = line;
-						error.FileName = file;
 						string message = error.ErrorText;
 						string[] items = new string[] { string.Format("{0}", message), string.Format("{0}", file),
 							string.Format("{0}", line), string.Format("{0}", column) };
@@ -3262,12 +3261,8 @@ namespace DebugDemo
             try
             {
                 lvBreakpoints.Items.Clear();
-                IList<VelneNo.Scripter.Debugger.Breakpoint> breakpoints = new List<VelneNo.Scripter.Debugger.Breakpoint>();
-				for (int i = 0; i < Debugger.Breakpoints.Breakpoints.Count(); ++i)
-				{
-					breakpoints.Add(Debugger.Breakpoints.Breakpoints[i]);
-				}
-				for (int i = 0; i < breakpoints.Count; i++)
+                VelneNo.Scripter.Debugger.Breakpoint[] breakpoints = Debugger.Breakpoints.Breakpoints;
+				for (int i = 0; i < breakpoints.Length; i++)
                 {
                     string[] items = new string[] { string.Format("line {0}", breakpoints[i].Line.ToString()) };
                     ListViewItem item = new ListViewItem(items);

@@ -118,9 +118,7 @@ namespace VelneNo.Scripter
 		/// </summary>
 		protected virtual void DefaultErrorHanler(ScriptErrorArgs e)
 		{
-			string errorMsg = String.Empty;
-			errorMsg = e.ErrorMessage;
-			e.Handled = (MessageBox.Show(errorMsg + ScriptConsts.CRLF + ScriptConsts.WarnContinue, ScriptConsts.ErrScript,
+			e.Handled = (MessageBox.Show(e.ErrorMessage + ScriptConsts.CRLF + ScriptConsts.WarnContinue, ScriptConsts.ErrScript,
 												   MessageBoxButtons.OKCancel, MessageBoxIcon.Stop) == DialogResult.OK);
 		}
 
