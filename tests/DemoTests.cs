@@ -14,7 +14,7 @@ using Xunit;
 namespace VelneNo.Tests
 {
 	/// <summary>
-	/// The debugger demo (jobs 22-30) driven through frmMain's menu items, its lists and the
+	/// The debugger demo driven through frmMain's menu items, its lists and the
 	/// debugger's events; each modal dialog that opens is answered and closed by a timer.
 	/// </summary>
 	public class DemoTests
