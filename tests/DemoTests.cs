@@ -118,6 +118,10 @@ namespace VelneNo.Tests
 				f.Location = System.Drawing.Point.Empty;
 				f.Show();
 				Application.DoEvents();
+				// Load gives the dialogs a folder that the sample lacks; Mono's dialog then starts in
+				// its last folder, or if that is gone, on a Desktop that may not exist, and saves nothing.
+				foreach (string dialog in new[] { "openFileDialog", "saveFileDialog", "openFileDialog1" })
+					F<FileDialog>(f, dialog).InitialDirectory = Path.GetTempPath();
 				body(f);
 			}
 			finally
